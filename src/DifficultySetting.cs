@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using UnityEngine;
+#region STRUCT
+
+public enum ClothType
+{
+    GreenCloth,
+    RedCloth,
+    BlueCloth,
+    YellowCloth
+}
+
+
+[System.Serializable]
+public struct DifficultySetting
+{
+    public float patchRadiusFromEachOther;
+    public float patchFromHoleAllowance;
+    public List<ClothType> numHoles;
+    public int numberOfAllowedLinks;
+    public float holeBleedFromWorldBound;
+    public float holeDistanceFromEachOther;
+    public float worldWidth;
+    public float worldHeight;
+}
+
+#endregion STRUCT
