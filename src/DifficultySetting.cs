@@ -2,15 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 #region STRUCT
 
-public enum ClothType
-{
-    GreenCloth,
-    RedCloth,
-    BlueCloth,
-    YellowCloth
-}
-
-
 [System.Serializable]
 public struct DifficultySetting
 {

@@ -4,12 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public delegate void GameStart();
-public delegate void GameEnd();
-public delegate void LoseEvent();
-public delegate void WinEvent();
-public delegate void OnLinkUpdate(int numThreadRemaining);
-
 public class GameController : MonoBehaviour
 {
     public static event GameStart GameStartHandler;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public delegate void HoleComplete(GameObject obj);
-
 public class HoleBehaviour : MonoBehaviour
 {
     public float minRadius = .4f;
