@@ -93,7 +93,7 @@ public class WorldGenerator : MonoBehaviour
 	void CullNearbyPatchesFromHoles(DifficultySetting setting)
 	{
 		Debug.Log("Culling Patches that are too near");
-		foreach (var patch in _spawnPatchs)
+		foreach (var patch in _spawnPatchs.ToArray())
 		{
 			foreach(var hole in _spawnHoles)
 			{
@@ -103,6 +103,7 @@ public class WorldGenerator : MonoBehaviour
 				{
 					Debug.Log("<color=red> Culling hole that is too near </color>");
 					Destroy(patch);
+					_spawnPatchs.Remove(patch);
 				}
 
 			}

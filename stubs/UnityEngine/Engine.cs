@@ -34,6 +34,12 @@ namespace UnityEngine
             return all.Where(go => go.inScene && go.activeInHierarchy).ToList();
         }
 
+        /// <summary>Host: every component of type T on the active objects of the scene.</summary>
+        public static List<T> FindAll<T>()
+        {
+            return SceneObjects().SelectMany(go => go.components.OfType<T>()).ToList();
+        }
+
         static List<T> Live<T>(bool started) where T : Component
         {
             return SceneObjects().SelectMany(go => go.components.OfType<T>())
