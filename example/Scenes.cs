@@ -127,10 +127,10 @@ public static class Scenes
         sewPoint.AddComponent<CircleCollider2D>();
         sewPoint.AddComponent<WinSewPoints>().m_PS = sewParticles;
 
-        GameObject holePrefab = Scaled(Engine.Prefab("Hole"), 2f, 2f);
+        GameObject holePrefab = Scaled(Engine.Prefab("Hole"), 1.5f, 1.5f);
         holePrefab.AddComponent<SpriteRenderer>();
         HoleBehaviour hole = holePrefab.AddComponent<HoleBehaviour>();
-        hole.minRadius = 0.9f;
+        hole.minRadius = 1f;
         hole.sewPointPrefab = sewPoint;
         hole.completedSprite = new Sprite { name = "Sewn Hole" };
         hole.m_AudioPlayer = holePrefab.AddComponent<AudioSource>();

@@ -154,11 +154,12 @@ namespace UnityEngine
             float omega = 2f / Math.Max(0.0001f, smoothTime);
             float maxOffset = maxSpeed * smoothTime;
             float offset = Math.Clamp(current - target, -maxOffset, maxOffset);
-            // x(t) = target + (offset + k t) e^(-omega t), with k fixed by the current velocity.
+            float goal = current - offset;
+            // x(t) = goal + (offset + k t) e^(-omega t), with k fixed by the current velocity.
             float k = currentVelocity + omega * offset;
             float decay = (float)Math.Exp(-omega * dt);
             currentVelocity = (currentVelocity - omega * k * dt) * decay;
-            return target + (offset + k * dt) * decay;
+            return goal + (offset + k * dt) * decay;
         }
     }
 
