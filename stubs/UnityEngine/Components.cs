@@ -15,7 +15,7 @@ namespace UnityEngine
             get { return Engine.SceneObjects().Where(go => go.tag == "MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
         }
 
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
+        internal float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The screen's centre maps to the camera's x, y; its edges to ± size (× aspect across).</summary>
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -62,9 +62,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
     }
 
     public class SpriteRenderer : Renderer

@@ -40,13 +40,14 @@ namespace UnityEngine
             return SceneObjects().SelectMany(go => go.components.OfType<T>()).ToList();
         }
 
-        static List<T> Live<T>(bool started) where T : Component
+        /// <summary>The enabled components of type T on the scene's active objects, those that pass the filter.</summary>
+        static List<T> Live<T>(Func<T, bool> filter = null) where T : Component
         {
-            return SceneObjects().SelectMany(go => go.components.OfType<T>())
-                .Where(c => c.started == started && !(c is Behaviour b && !b.enabled)).ToList();
+            return FindAll<T>().Where(c => !(c is Behaviour b && !b.enabled) && (filter == null || filter(c))).ToList();
         }
 
-        internal static void Load(string name)
+        /// <summary>Loads a scene at once: the old one is destroyed, the builder runs, Awake follows.</summary>
+        public static void LoadScene(string name)
         {
             if (!scenes.ContainsKey(name))
                 throw new ArgumentException("Scene '" + name + "' is not registered");
@@ -71,7 +72,7 @@ namespace UnityEngine
                     c.awoken = true;
                     (c as MonoBehaviour)?.Send("Awake");
                 }
-                var toStart = start ? Live<MonoBehaviour>(false) : new List<MonoBehaviour>();
+                var toStart = start ? Live<MonoBehaviour>(b => !b.started) : new List<MonoBehaviour>();
                 foreach (MonoBehaviour c in toStart)
                 {
                     c.started = true;
@@ -82,9 +83,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Loads a scene at once (the player's first scene), then runs no frame.</summary>
-        public static void LoadScene(string name) { Load(name); }
-
         /// <summary>One frame of 1/50 s: Awake/Start, physics step, Update, coroutines, destroys, load.</summary>
         public static void Frame()
         {
@@ -92,7 +90,7 @@ namespace UnityEngine
             AwakeAndStart(true);
             if (Time.timeScale > 0f)
                 PhysicsStep();
-            foreach (MonoBehaviour b in Live<MonoBehaviour>(true))
+            foreach (MonoBehaviour b in Live<MonoBehaviour>(b => b.started))
                 b.Send("Update");
             foreach (Coroutine c in coroutines.ToList())
             {
@@ -111,23 +109,23 @@ namespace UnityEngine
             {
                 string name = pendingScene;
                 pendingScene = null;
-                Load(name);
+                LoadScene(name);
             }
         }
 
         static void PhysicsStep()
         {
-            foreach (MonoBehaviour b in Live<MonoBehaviour>(true))
+            foreach (MonoBehaviour b in Live<MonoBehaviour>(b => b.started))
                 b.Send("FixedUpdate");
             float dt = Time.fixedDeltaTime;
-            foreach (Rigidbody2D rb in Live<Rigidbody2D>(false))
+            foreach (Rigidbody2D rb in Live<Rigidbody2D>())
             {
                 rb.velocity += rb.pendingForce / rb.mass * dt + (Vector2)Physics.gravity * rb.gravityScale * dt;
                 rb.pendingForce = Vector2.zero;
                 rb.transform.position += (Vector3)(rb.velocity * dt);
             }
 
-            var colliders = Live<Collider2D>(false);
+            var colliders = Live<Collider2D>();
             var now = new HashSet<(Collider2D, Collider2D)>();
             foreach (Collider2D a in colliders.Where(c => c.GetComponent<Rigidbody2D>() != null))
             {
@@ -156,8 +154,6 @@ namespace UnityEngine
         {
             if (obj is GameObject go)
                 pendingDestroys.Add(new KeyValuePair<GameObject, float>(go, gameTime + t));
-            else if (obj != null)
-                obj.destroyed = true;
         }
 
         static void DestroyNow(GameObject go)

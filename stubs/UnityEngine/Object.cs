@@ -90,15 +90,14 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        internal GameObject owner;
         internal bool awoken, started;
 
-        public GameObject gameObject { get { return owner; } internal set { owner = value; } }
-        public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } }
-        public override string name { get { return owner.name; } set { owner.name = value; } }
+        public GameObject gameObject { get; internal set; }
+        public Transform transform { get { return gameObject.transform; } }
+        public string tag { get { return gameObject.tag; } }
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-        public T GetComponent<T>() { return owner.GetComponent<T>(); }
+        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
     }
 
     public class Behaviour : Component
