@@ -102,6 +102,7 @@ public class WorldGenerator : MonoBehaviour
 				if (sqrmag < setting.patchFromHoleAllowance * setting.patchFromHoleAllowance)
 				{
 					Debug.Log("<color=red> Culling hole that is too near </color>");
+					patch.SetActive(false);
 					Destroy(patch);
 					_spawnPatchs.Remove(patch);
 				}

@@ -89,7 +89,7 @@ public class JobTests
     public void PlayerHangsOnThePatchItFallsOnto()
     {
         Play.Level();
-        GameObject patch = Play.Find<ThreadController>().anchorPoints[0];
+        GameObject patch = Assert.Single(Play.Find<ThreadController>().anchorPoints);
         Assert.True(Play.Mouse.IsHanging);
         Assert.Equal(patch.transform.position, Play.Player.transform.position);
         Assert.Equal(0f, Play.Player.GetComponent<Rigidbody2D>().gravityScale);

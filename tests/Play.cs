@@ -10,7 +10,7 @@ static class Play
 {
     public static void Menu()
     {
-        Random.InitState(7);
+        Random.InitState(8);
         Time.timeScale = 1f;
         MainMenuController.hasPayload = false;
         Application.quitCalled = false;
