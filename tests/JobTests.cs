@@ -127,15 +127,23 @@ public class JobTests
     }
 
     [Fact]
-    public void ClothsDriftInTheLevelsColoursAndFadeWhenFar()
+    public void ClothsSpawnInTheBoxDriftInTheLevelsColoursAndFadeWhenFar()
     {
         Play.Level();
-        GrabbableCloth cloth = Engine.FindAll<GrabbableCloth>().First();
+        ClothSpawnManager spawner = Play.Find<ClothSpawnManager>();
+        int before = Engine.FindAll<GrabbableCloth>().Count;
+        spawner.m_SpawnTimer = 0f;
+        Play.Do("frames 1");
+        Assert.True(spawner.m_SpawnTimer > 2.9f);
+        Bounds box = spawner.m_SpawnBox.bounds;
+        GrabbableCloth cloth = Engine.FindAll<GrabbableCloth>()[before];
+        Assert.True(Mathf.Abs(cloth.transform.position.x - box.center.x) < box.extents.x + 0.2f);
+        Assert.True(Mathf.Abs(cloth.transform.position.y - box.center.y) < box.extents.y + 0.2f);
+        Vector3 start = cloth.transform.position;
+        Play.Do("frames 5");
+        Assert.NotEqual(start, cloth.transform.position);
         Assert.Contains(cloth.m_ClothType, new[] { ClothType.Pink, ClothType.Blue });
         Assert.Equal(ColourManager.instance.GetClothColorFromEnum(cloth.m_ClothType), cloth.m_Sprite.color);
-        Vector3 before = cloth.transform.position;
-        Play.Do("frames 5");
-        Assert.NotEqual(before, cloth.transform.position);
         cloth.transform.position = Play.Player.transform.position + new Vector3(100, 0, 0);
         Play.Do("frames 250");
         Assert.False(cloth);
