@@ -5,7 +5,7 @@ public static class Mathfx
     /// <summary>Linear interpolation from start to end, t clamped to [0, 1].</summary>
     public static float Lerp(float start, float end, float t)
     {
-        return start + (end - start) * Mathf.Clamp01(t);
+        return Mathf.Lerp(start, end, t);
     }
 
     /// <summary>
