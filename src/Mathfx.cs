@@ -14,14 +14,13 @@ public static class Mathfx
     /// </summary>
     public static Vector2 VectorSpring(Vector2 current, ref Vector2 velocity, Vector2 target, float damping, float frequency, float deltaTime)
     {
-        float f = 1f + 2f * deltaTime * damping * frequency;
-        float oo = frequency * frequency;
-        float hoo = deltaTime * oo;
-        float hhoo = deltaTime * hoo;
-        float detInv = 1f / (f + hhoo);
+        // Implicit Euler: v' = v + dt * (-2 damping frequency v' - frequency^2 (x' - target)), x' = x + dt v'.
+        float dampingTerm = 1f + 2f * deltaTime * damping * frequency;
+        float stiffnessTerm = deltaTime * frequency * frequency;
+        float inverse = 1f / (dampingTerm + deltaTime * stiffnessTerm);
 
-        Vector2 next = (current * f + velocity * deltaTime + target * hhoo) * detInv;
-        velocity = (velocity + (target - current) * hoo) * detInv;
+        Vector2 next = (current * dampingTerm + velocity * deltaTime + target * (deltaTime * stiffnessTerm)) * inverse;
+        velocity = (velocity + (target - current) * stiffnessTerm) * inverse;
         return next;
     }
 }
