@@ -29,7 +29,7 @@ public static class Scenes
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent;
-        go.transform.position = new Vector3(x, y, z) + (parent == null ? Vector3.zero : parent.position);
+        go.transform.localPosition = new Vector3(x, y, z);
         return go;
     }
 
