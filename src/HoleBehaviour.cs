@@ -85,6 +85,12 @@ public class HoleBehaviour : MonoBehaviour
                 return;
             }
         }
+        else
+        {
+            // no cloth to sew with
+            ErrorCallback(obj);
+            return;
+        }
 
         m_AudioPlayer.clip = m_CollectedSound;
         m_AudioPlayer.Play();

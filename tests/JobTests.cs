@@ -81,6 +81,7 @@ public class JobTests
         Assert.Equal("12 Links left", Play.UI.threadLeftText.text);
         Assert.Equal(Play.UI.normalColor, Play.UI.threadLeftText.color);
         Assert.Equal(1f, Play.UI.blackScreen.alpha);
+        Assert.Equal(5f, Camera.main.orthographicSize);
         Play.Do("frames 200");
         Assert.Equal(0f, Play.UI.blackScreen.alpha);
     }
@@ -173,8 +174,15 @@ public class JobTests
     {
         GameController game = Play.Level();
         var holes = game.activeHoles.Select(h => h.GetComponent<HoleBehaviour>()).ToList();
+        WinSewPoints point = Play.SewPoints(holes[0].gameObject)[0];
+        Play.MoveTo(point.transform.position);
+        Assert.True(point);
+        Play.MoveTo(point.transform.position + new Vector3(0, 5, 0));
         foreach (HoleBehaviour hole in holes)
+        {
+            Play.Carry(hole.targetCloth);
             Play.Sew(hole.gameObject);
+        }
         Play.Do("frames 50");
         Assert.Empty(game.activeHoles);
         Assert.All(holes, h => Assert.Same(h.completedSprite, h.GetComponent<SpriteRenderer>().sprite));
@@ -250,6 +258,7 @@ public class JobTests
             Assert.True(Vector3.Distance(holder + toHole * 5f, arrows[i].transform.position) < 1e-3f);
             Assert.Equal(game.activeHoles[i].GetComponent<SpriteRenderer>().isVisible ? 0f : 255f, arrows[i].color.a);
         }
+        Play.Carry(game.activeHoles[0].GetComponent<HoleBehaviour>().targetCloth);
         Play.Sew(game.activeHoles[0]);
         Assert.Single(Engine.FindAll<SpriteRenderer>(), r => r.name.StartsWith("Arrow"));
     }
