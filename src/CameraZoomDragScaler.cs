@@ -35,6 +35,7 @@ public class CameraZoomDragScaler : MonoBehaviour
             targetCam = Camera.main;
 
         initZoom = targetCam.orthographicSize;
+        currZoom = targetZoom = initZoom;
     }
     private void Update()
     {
