@@ -204,6 +204,7 @@ public class GameController : MonoBehaviour
         RanOutOfThread = null;
         OutOfWorld = null;
         AllHolesFilled = null;
+        LinkLeft = null;
 
         PatchBehaviour.Cleanup();
     }
