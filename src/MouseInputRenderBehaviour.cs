@@ -57,9 +57,9 @@ public class MouseInputRenderBehaviour : MonoBehaviour {
 				// is at t = 1.
 				float t = i / 20.0f;
 				float newX = gameObject.transform.position.x + vx * t;
-				// y = y0 + vy·t + ½·g·t², with g from Physics.gravity times the stored gravity
+				// y = y0 + vy·t + ½·g·t², with g from Physics2D.gravity times the stored gravity
 				// scale.
-				float newY = gameObject.transform.position.y + vy * t + 0.5f * Physics.gravity.y * mouseController.GravityScale * t * t;
+				float newY = gameObject.transform.position.y + vy * t + 0.5f * Physics2D.gravity.y * mouseController.GravityScale * t * t;
                 lineRenderer.enabled = true;
                 lineRenderer.SetPosition(i, new Vector3(newX, newY, gameObject.transform.position.z));
 

@@ -116,9 +116,9 @@ namespace UnityEngine
         }
     }
 
-    public static class Physics
+    public static class Physics2D
     {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        public static Vector2 gravity = new Vector2(0, -9.81f);
     }
 
     /// <summary>Bounds are axis-aligned around the transform, the shape's size times its scale.</summary>

@@ -120,7 +120,7 @@ namespace UnityEngine
             float dt = Time.fixedDeltaTime;
             foreach (Rigidbody2D rb in Live<Rigidbody2D>())
             {
-                rb.velocity += rb.pendingForce / rb.mass * dt + (Vector2)Physics.gravity * rb.gravityScale * dt;
+                rb.velocity += rb.pendingForce / rb.mass * dt + Physics2D.gravity * rb.gravityScale * dt;
                 rb.pendingForce = Vector2.zero;
                 rb.transform.position += (Vector3)(rb.velocity * dt);
             }
