@@ -87,7 +87,7 @@ public class GrabbableCloth : MonoBehaviour
 
         m_TimePassed += Time.fixedDeltaTime;
 
-        if (m_TimePassed > 6.28319f)
+        if (m_TimePassed > m_MaxTime)
             m_TimePassed = 0f;
 
         Vector3 newPos = new Vector3(transform.position.x + GetHorizontalSpeed(), transform.position.y + GetVerticalSpeed(), 0f);
@@ -97,11 +97,9 @@ public class GrabbableCloth : MonoBehaviour
 
     public float GetVerticalSpeed()
     {
-        float result = 0f;
-
         float sinclampedValue = Mathf.Abs(Mathf.Sin(m_TimePassed));
 
-        result = -sinclampedValue * m_VerticalSpeed * Time.fixedDeltaTime;
+        float result = -sinclampedValue * m_VerticalSpeed * Time.fixedDeltaTime;
         if (sinclampedValue > .99f)
         {
             m_MinRotValue = Random.Range(0f, 7.5f);
@@ -120,11 +118,7 @@ public class GrabbableCloth : MonoBehaviour
 
     public float GetHorizontalSpeed()
     {
-        float result = 0f;
-
-        result = Mathf.Cos(m_TimePassed) * m_HorizontalSpeed * Time.fixedDeltaTime;
-
-        return result;
+        return Mathf.Cos(m_TimePassed) * m_HorizontalSpeed * Time.fixedDeltaTime;
     }
 
     public void Grabbed()
