@@ -67,7 +67,7 @@ public class ClothSpawnManager : MonoBehaviour
 
         for (int i = 0; i < count; i++)
         {
-            Vector3 spawnOffset = spawnPoints[Random.Range(i * 3 + 1, i * 3 + batchSize)];
+            Vector3 spawnOffset = spawnPoints[Random.Range(i * batchSize + 1, i * batchSize + batchSize)];
             SpawnCloth(origin + spawnOffset);
         }
     }
