@@ -115,8 +115,7 @@ public class HoleBehaviour : MonoBehaviour
 
         _renderer.sprite = completedSprite;
 
-        ColourManager colourManager = ColourManager.instance;
-        _renderer.color = colourManager.GetClothColorFromEnum(targetCloth);
+        _renderer.color = ColourManager.instance.GetClothColorFromEnum(targetCloth);
 
         m_PS.Emit(50);
 

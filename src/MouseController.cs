@@ -153,7 +153,7 @@ public class MouseController : MonoBehaviour {
         }
         else
         {
-            Vector3 move = (Vector3)Random.onUnitSphere;
+            Vector3 move = Random.onUnitSphere;
             move.z = 0f;
 
             m_ClothPosition += move * Time.deltaTime;

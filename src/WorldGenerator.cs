@@ -79,7 +79,6 @@ public class WorldGenerator : MonoBehaviour
 			GameObject obj = Instantiate(holePrefab);
 			obj.transform.position = transform.position + (Vector3)sample - (Vector3)translate;
 			obj.transform.position *= setting.holeBleedFromWorldBound;
-			HoleBehaviour hb = obj.GetComponent<HoleBehaviour>();
 			
 			_spawnHoles.Add(obj);
 			holeDif++;
