@@ -39,8 +39,8 @@ public class MouseInputBehaviour : MonoBehaviour
 
 			else
 			{
-				Vector3 t = camera.ScreenToWorldPoint(Input.mousePosition);
-				InvokeDragEvent(new Vector2(t.x, t.y) - initialCursorPosition);
+				Vector3 cursor = camera.ScreenToWorldPoint(Input.mousePosition);
+				InvokeDragEvent(new Vector2(cursor.x, cursor.y) - initialCursorPosition);
 			}
 		}
 
@@ -51,10 +51,10 @@ public class MouseInputBehaviour : MonoBehaviour
 			{
 				// The final offset uses the release-frame cursor, so it can differ from the last
 				// drag offset.
-				Vector3 t = camera.ScreenToWorldPoint(Input.mousePosition);
+				Vector3 cursor = camera.ScreenToWorldPoint(Input.mousePosition);
 				// Mouse released
 				isDragging = false;
-				InvokeDragFinishEvent(new Vector2(t.x, t.y) - initialCursorPosition);
+				InvokeDragFinishEvent(new Vector2(cursor.x, cursor.y) - initialCursorPosition);
 			}
 		}
 	}

@@ -73,7 +73,7 @@ public class WorldGenerator : MonoBehaviour
 		PoissonDiscSampler sampler = new PoissonDiscSampler(setting.worldWidth, setting.worldHeight, setting.holeDistanceFromEachOther);
 
 		Vector2 translate = new Vector2(setting.worldWidth / 2, setting.worldHeight / 2);
-		int holeDif = 0;
+		int holeCount = 0;
 		foreach ( Vector2 sample in sampler.Samples())
 		{
 			GameObject obj = Instantiate(holePrefab);
@@ -81,8 +81,8 @@ public class WorldGenerator : MonoBehaviour
 			obj.transform.position *= setting.holeBleedFromWorldBound;
 			
 			_spawnHoles.Add(obj);
-			holeDif++;
-			if (holeDif >= setting.numHoles.Count)
+			holeCount++;
+			if (holeCount >= setting.numHoles.Count)
 			{
 				break;
 			}
